@@ -34,6 +34,22 @@ namespace Utils
         }
     }
 
+    /// <summary>
+    /// The Win32 SYSTEMTIME structure that SetSystemTime takes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct SYSTEMTIME
+    {
+        public ushort wYear;
+        public ushort wMonth;
+        public ushort wDayOfWeek;
+        public ushort wDay;
+        public ushort wHour;
+        public ushort wMinute;
+        public ushort wSecond;
+        public ushort wMilliseconds;
+    }
+
     public class Utils
     {
         /// <summary>
