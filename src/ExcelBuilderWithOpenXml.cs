@@ -435,10 +435,9 @@ cellFormat = new CellFormat();
 
 
             string dataText = _rowCur.AppendChild(cell).CellReference;
+            yIncrement();
             if (Eol)
                 xIncrement();
-            else
-                yIncrement();
 
         }
 
@@ -491,8 +490,8 @@ cellFormat = new CellFormat();
                          new SheetView { WorkbookViewId = 0, RightToLeft = true }
                       ));
                 _worksheetPart.Worksheet.Append(_columns);
-                _worksheetPart.Worksheet.AppendChild(_mergeCells);
                 _worksheetPart.Worksheet.Append(_wsOpenXml);
+                _worksheetPart.Worksheet.AppendChild(_mergeCells);
                 sheets.AppendChild(new Sheet()
                 {
                     Id = _sheetDoc.WorkbookPart.GetIdOfPart
