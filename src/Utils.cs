@@ -641,7 +641,9 @@ namespace Utils
                 if (arr == null)
                     return "";
 
-                if (length == 0 || length > arr.Length)
+                if (length == 0)
+                    length = arr.Length - fromIndex;
+                else if (length > arr.Length)
                     length = arr.Length;
 
                 return Encoding.UTF8.GetString(arr, fromIndex, length);
