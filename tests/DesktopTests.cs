@@ -23,7 +23,7 @@ namespace Utils.Tests
         [Fact]
         public void PrintsTextFileToNamedPrinter()
         {
-            String pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            String pdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             Directory.CreateDirectory(pdfDir);
             String[] before = Directory.GetFiles(pdfDir, "*.pdf");
             String file = Path.GetTempFileName();

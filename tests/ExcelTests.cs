@@ -8,21 +8,10 @@ using Xunit;
 
 namespace Utils.Tests
 {
-    public class ExcelTests : IDisposable
+    public class ExcelTests : TempDirTests
     {
-        private readonly String dir = Path.Combine(Path.GetTempPath(), "utils-tests-" + Guid.NewGuid().ToString("N"));
 
-        public ExcelTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
-        // Opens the file, checks it against the schema and returns the sheet's cells with their rows.
+        // Opens the file, checks it against the schema and returns a copy of its one worksheet.
         private static Worksheet ReadValid(String path)
         {
             using (SpreadsheetDocument doc = SpreadsheetDocument.Open(path, false))

@@ -7,11 +7,12 @@ using Xunit;
 
 namespace Utils.Tests
 {
-    public class FileTests : IDisposable
+    // A new folder for each test, deleted after it.
+    public abstract class TempDirTests : IDisposable
     {
-        private readonly String dir = Path.Combine(Path.GetTempPath(), "utils-tests-" + Guid.NewGuid().ToString("N"));
+        protected readonly String dir = Path.Combine(Path.GetTempPath(), "utils-tests-" + Guid.NewGuid().ToString("N"));
 
-        public FileTests()
+        protected TempDirTests()
         {
             Directory.CreateDirectory(dir);
         }
@@ -20,6 +21,10 @@ namespace Utils.Tests
         {
             Directory.Delete(dir, true);
         }
+    }
+
+    public class FileTests : TempDirTests
+    {
 
         [Fact]
         public void TextWritersUseTheConfiguredCodePage()
