@@ -5,7 +5,6 @@
  * Utils.dll, where Mono looks for user32.dll. */
 #include <string.h>
 #include <X11/Xlib.h>
-#include <X11/Xatom.h>
 
 #define WM_NCDESTROY 0x0082
 

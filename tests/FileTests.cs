@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Utils.Tests
@@ -25,7 +24,6 @@ namespace Utils.Tests
 
     public class FileTests : TempDirTests
     {
-
         [Fact]
         public void TextWritersUseTheConfiguredCodePage()
         {
@@ -48,7 +46,8 @@ namespace Utils.Tests
             String data;
             Assert.False(Utils.FileRead(Path.Combine(dir, "missing.txt"), out data));
             Assert.Equal("", data);
-            Assert.True(Utils.FileWrite(Path.Combine(dir, "missing", "x.txt"), false, "x", out err) == false && err.StartsWith("Write To File failed"));
+            Assert.False(Utils.FileWrite(Path.Combine(dir, "missing", "x.txt"), false, "x", out err));
+            Assert.StartsWith("Write To File failed", err);
         }
 
         [Fact]
