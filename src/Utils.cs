@@ -964,7 +964,7 @@ namespace Utils
             if (mbWnd != IntPtr.Zero)
             {
                 bAutoClose = true;
-                SendMessage(mbWnd, WM_NCDESTROY, IntPtr.Zero, IntPtr.Zero);
+                SendMessage(mbWnd, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
             }
 
             // The timer is disposed after one firing whether or not a box was found.

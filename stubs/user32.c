@@ -1,12 +1,12 @@
 /* Stand-in for the two user32 calls that AutoClosingMessageBox makes, for machines without
  * Windows. It works on this machine's X display ($DISPLAY): FindWindow gives the X window id of a
- * window whose title is the caption, and SendMessage with WM_NCDESTROY asks that window to close
- * as a window manager's close button does (WM_DELETE_WINDOW). Built as libuser32.so beside
- * Utils.dll, where Mono looks for user32.dll. */
+ * window whose title is the caption, and SendMessage with WM_CLOSE asks that window to close as a
+ * window manager's close button does (WM_DELETE_WINDOW); other messages do nothing. Built as
+ * libuser32.so beside Utils.dll, where Mono looks for user32.dll. */
 #include <string.h>
 #include <X11/Xlib.h>
 
-#define WM_NCDESTROY 0x0082
+#define WM_CLOSE 0x0010
 
 static int has_title(Display *dpy, Window w, const char *title)
 {
@@ -64,7 +64,7 @@ long SendMessage(unsigned long hWnd, unsigned int Msg, long wParam, long lParam)
     Display *dpy;
     XEvent ev;
 
-    if (Msg != WM_NCDESTROY || hWnd == 0 || (dpy = XOpenDisplay(NULL)) == NULL)
+    if (Msg != WM_CLOSE || hWnd == 0 || (dpy = XOpenDisplay(NULL)) == NULL)
         return 0;
     memset(&ev, 0, sizeof ev);
     ev.xclient.type = ClientMessage;
