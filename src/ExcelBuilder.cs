@@ -63,8 +63,8 @@ namespace Utils
             try
             {
                 // The COM object is created from a class id at run time. Any failure here is
-                // swallowed and leaves _excelApplication null, which selects the Open XML fallback
-                // below.
+                // swallowed and leaves _excelApplication null, quitting Excel if it had started,
+                // which selects the Open XML fallback below.
                 _excelApplication =
                 (Microsoft.Office.Interop.Excel.Application)System.Activator.CreateInstance(
                 System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
@@ -86,6 +86,11 @@ namespace Utils
             }
             catch (Exception)
             {
+                if (_excelApplication != null)
+                {
+                    _excelApplication.Quit();
+                    _excelApplication = null;
+                }
             }
             // create an open xml file
             if (_excelApplication == null)
@@ -252,6 +257,11 @@ namespace Utils
         /// <param name="filePath"></param>
         public void SaveAs(String filePath)
         {
+            // The Open XML fallback writes its own file at Active, see GetFilePathOpenXml.
+            if (_bNoOffice)
+            {
+                return;
+            }
             _ws.SaveAs(filePath);
         }
 

@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.Excel
         Workbooks Workbooks { get; }
         object ActiveSheet { get; }
         XlCalculation Calculation { get; set; }
+        void Quit();
     }
 
     public interface Workbook
