@@ -293,12 +293,14 @@ cellFormat = new CellFormat();
                 {
                     string NumberFormat = "";
                     double d;
-                    if (!String.IsNullOrEmpty((string)DataArr[x, y]))
-                        if (Double.TryParse((string)DataArr[x, y], out d))
+                    // An empty element (null or DBNull) becomes "", and any other value its text.
+                    string txt = Convert.ToString(DataArr[x, y]);
+                    if (!String.IsNullOrEmpty(txt))
+                        if (Double.TryParse(txt, out d))
                             NumberFormat = "@";
                     // The bool in the second position marks end of line, so the last column of
                     // each source row closes that row.
-                    AddElement((string)DataArr[x, y], y + 1 == DataArr.GetLength(1), false, false, -1, NumberFormat);
+                    AddElement(txt, y + 1 == DataArr.GetLength(1), false, false, -1, NumberFormat);
                 }
             }
         }
@@ -328,8 +330,8 @@ cellFormat = new CellFormat();
             _mergeCells.Append(new MergeCell { Reference = new StringValue(mergeCellRange) });
         }
         /// <summary>
-        /// Appends the given cell as a row by itself and closes that row. A row left pending is
-        /// written first with its own number.
+        /// Appends the given cell to row refRow and closes that row. A pending row with another
+        /// number is written first with its own number, and the cell gets a row by itself.
         /// </summary>
         public void AddFormula(Cell cell, long refRow, string refCol)
         {
@@ -337,9 +339,14 @@ cellFormat = new CellFormat();
                 return;
             if (_rowCur == null)
                 xIncrement();
-            // Because _rowCur becomes null without advancing _X, the next added element starts a
-            // row numbered refRow.
-            _X = (uint)refRow;
+            if (_X != refRow)
+            {
+                if (_rowCur.HasChildren)
+                    _wsOpenXml.AppendChild(_rowCur);
+                _rowCur = new Row { RowIndex = (uint)refRow };
+            }
+            // The next added element starts the row after refRow.
+            _X = (uint)refRow + 1;
             cell.CellReference = refCol + refRow;
             _rowCur.Append(cell);
             _wsOpenXml.AppendChild(_rowCur);
@@ -469,7 +476,7 @@ cellFormat = new CellFormat();
         }
 
         /// <summary>
-        /// Exceptions are swallowed here, so a failed save gives no signal to the caller.
+        /// A failed save throws to the caller.
         /// </summary>
         public void Close()
         {
@@ -507,7 +514,7 @@ cellFormat = new CellFormat();
             }
             catch
             {
-
+                throw;
             }
         }
 

@@ -37,7 +37,8 @@ namespace Utils.Tests
             excel.AddElement("1,234", false, 1, false, false, -1, "N");
             excel.AddElement("12.5", true);
             excel.SetRange(3, 3, 2, 3, "#,##0");
-            excel.AddElement(new object[,] { { "Ink", "3", "" }, { "Pen", "x", "7" } });
+            excel.AddElement(new object[,] { { "Ink", "3", null }, { "Pen", "x", 7 } });
+            excel.SaveAs(Path.Combine(dir, "copy.xlsx"));
             excel.Active();
 
             String path = excel.GetFilePathOpenXml();
@@ -58,7 +59,7 @@ namespace Utils.Tests
             Assert.Equal(3u, values[2].StyleIndex.Value);
 
             Cell[] block = rows[3].Elements<Cell>().ToArray();
-            Assert.Equal(new[] { "Ink", "3", "" }, block.Select(c => c.CellValue.Text));
+            Assert.Equal(new[] { "Ink", "3", null }, block.Select(c => c.CellValue.Text));
             Assert.Equal(CellValues.String, block[1].DataType.Value);
             Assert.Equal("7", rows[4].Elements<Cell>().Last().CellValue.Text);
         }
@@ -79,6 +80,9 @@ namespace Utils.Tests
             excel.AddElement("10", true, 1);
             excel.AddElement(new object[,] { { "b", "", "20" } });
             excel.SetFormula(4, "C", "SUM(C2:C3)", "N");
+            excel.AddElement("Total", false, 1);
+            excel.SetFormula(6, "C", "C4*2");
+            excel.AddElement("end", true, 1);
             excel.MergeCells("A5:B5");
             excel.Close();
 
@@ -89,12 +93,25 @@ namespace Utils.Tests
             Assert.Equal("A5:B5", sheet.Descendants<MergeCell>().Single().Reference.Value);
 
             Row[] rows = sheet.Descendants<Row>().ToArray();
+            Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 6, 7, 8 }, rows.Select(r => r.RowIndex.Value));
+            Assert.Equal("C6", rows[5].Elements<Cell>().Single().CellReference.Value);
             Assert.True(rows[0].Descendants<Bold>().Any());
             Assert.Equal(5u, rows[1].Elements<Cell>().ElementAt(1).StyleIndex.Value);
             Cell total = rows[3].Elements<Cell>().Single();
             Assert.Equal("C4", total.CellReference.Value);
             Assert.Equal("SUM(C2:C3)", total.CellFormula.Text);
             Assert.Equal(2u, total.StyleIndex.Value);
+        }
+
+        // A vertical tab has no place in XML, so the sheet cannot be saved.
+        [Fact]
+        public void FailedSaveThrows()
+        {
+            ExcelBuilderWithOpenXml excel = new ExcelBuilderWithOpenXml();
+            String err;
+            excel.CreateOpenXML(9, Path.Combine(dir, "bad.xlsx"), out err);
+            excel.AddElement("a\vb", true, 1);
+            Assert.ThrowsAny<ArgumentException>(() => excel.Close());
         }
 
         [Fact]
