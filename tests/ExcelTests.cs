@@ -59,7 +59,7 @@ namespace Utils.Tests
             Assert.Equal(3u, values[2].StyleIndex.Value);
 
             Cell[] block = rows[3].Elements<Cell>().ToArray();
-            Assert.Equal(new[] { "Ink", "3", null }, block.Select(c => c.CellValue.Text));
+            Assert.Equal(new[] { "Ink", "3", "" }, block.Select(c => c.CellValue.Text));
             Assert.Equal(CellValues.String, block[1].DataType.Value);
             Assert.Equal("7", rows[4].Elements<Cell>().Last().CellValue.Text);
         }
