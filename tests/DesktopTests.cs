@@ -27,7 +27,8 @@ namespace Utils.Tests
             Directory.CreateDirectory(pdfDir);
             String[] before = Directory.GetFiles(pdfDir, "*.pdf");
             String file = Path.GetTempFileName();
-            String line = "Printed line " + Guid.NewGuid().ToString("N");
+            // Digits only: the printed font joins "ff" into one ligature, which pdftotext keeps.
+            String line = "Printed line " + DateTime.Now.Ticks;
             File.WriteAllLines(file, new[] { "First line", line });
             String err;
             try
