@@ -809,14 +809,12 @@ namespace Utils
         private string path;
         private FileStream fs;
 
-        private int expireInSecondToDelete;
+        private int expireInMinuteToDelete;
 
         public LockApp(string fileName, int expireInMinute = 600)
         {
             path = fileName;
-            // The value is applied with AddMinutes in CheckExpire, so the default of 600 means 600
-            // minutes.
-            this.expireInSecondToDelete = expireInMinute;
+            this.expireInMinuteToDelete = expireInMinute;
         }
 
 
@@ -893,7 +891,7 @@ namespace Utils
                 {
                     // For a missing file CreationTime returns a very early fixed time, so a
                     // missing file counts as expired.
-                    if (fileInfo.CreationTime.AddMinutes(expireInSecondToDelete) < DateTime.Now)
+                    if (fileInfo.CreationTime.AddMinutes(expireInMinuteToDelete) < DateTime.Now)
                         return true;
                 }
 
