@@ -160,8 +160,8 @@ namespace Utils
                 numberingFormat.NumberFormatId = UInt32Value.FromUInt32(iExcelIndex++);
                 numberingFormat.FormatCode = StringValue.FromString("dd/mm/yyyy hh:mm:ss");
                 numberingFormats.Append(numberingFormat);
-// Cell format index 1 is the date and time format.
-cellFormat = new CellFormat();
+                // Cell format index 1 is the date and time format.
+                cellFormat = new CellFormat();
                 cellFormat.NumberFormatId = numberingFormat.NumberFormatId;
                 cellFormat.FontId = 0;
                 cellFormat.FillId = 0;
@@ -306,22 +306,22 @@ cellFormat = new CellFormat();
         }
         public void SetFormula(long refRow, string refCol, string formulaTxt, string NumberFormat = "")
         {
-            Cell cell3 = new Cell();
+            Cell cell = new Cell();
 
-            CellFormula cf3 = new CellFormula();
-            cf3.Text = formulaTxt;
+            CellFormula cellFormula = new CellFormula();
+            cellFormula.Text = formulaTxt;
             string actTxt = "";
             // For "N" formats, "0" lets SetCellType treat the placeholder as a number. A format
             // starting with N, such as "N2", also picks the matching style.
             if (NumberFormat.StartsWith("N"))
                 actTxt = (0).ToString();
-            SetCellType(cell3, ref actTxt, NumberFormat);
-            CellValue cv3 = new CellValue();
+            SetCellType(cell, ref actTxt, NumberFormat);
+            CellValue cellValue = new CellValue();
             // The cached value is 0 until Excel recalculates the formula.
-            cv3.Text = "0";
-            cell3.Append(cf3);
-            cell3.Append(cv3);
-            AddFormula(cell3, refRow, refCol);
+            cellValue.Text = "0";
+            cell.Append(cellFormula);
+            cell.Append(cellValue);
+            AddFormula(cell, refRow, refCol);
         }
         public void MergeCells(string mergeCellRange)
         {
@@ -429,9 +429,9 @@ cellFormat = new CellFormat();
             else
             {
                 SetCellType(cell, ref txt, NumberFormat);
-                CellValue cellValue2 = new CellValue();
-                cellValue2.Text = txt;
-                cell.Append(cellValue2);
+                CellValue cellValue = new CellValue();
+                cellValue.Text = txt;
+                cell.Append(cellValue);
             }
 
             // This check runs after SetCellType, so a wrap style replaces any number style.
@@ -441,7 +441,7 @@ cellFormat = new CellFormat();
             }
 
 
-            string dataText = _rowCur.AppendChild(cell).CellReference;
+            _rowCur.AppendChild(cell);
             yIncrement();
             if (Eol)
                 xIncrement();
@@ -462,7 +462,7 @@ cellFormat = new CellFormat();
             }
             _Y = 1;
             _rowCur = new Row();
-            _rowCur.RowIndex = (uint)_X;
+            _rowCur.RowIndex = _X;
         }
         /// <summary>
         /// _MaxY records the highest column position reached and decides how many column widths
@@ -540,7 +540,7 @@ cellFormat = new CellFormat();
                 sheetData.Append(row);
             }
             if (row.Elements<Cell>().Where(
-                (Cell c) => c.CellReference.Value == columnName + rowIndex
+                (Cell c) => c.CellReference.Value == cellReference
                 ).Count() > 0)
             {
                 return row.Elements<Cell>().Where(
