@@ -154,12 +154,12 @@ namespace Utils
             }
             // Dimension 0 is rows and dimension 1 is columns. A 3x4 array written at row 5 fills
             // rows 5 to 7 and columns 1 to 4, and the next row becomes 8.
-            int Y = DataArr.GetLength(0);
-            int X = DataArr.GetLength(1);
+            int rows = DataArr.GetLength(0);
+            int columns = DataArr.GetLength(1);
             Range x = _ws.Cells[_X, _Y];
-            Range y = _ws.Cells[_X + Y - 1, _Y + X - 1];
+            Range y = _ws.Cells[_X + rows - 1, _Y + columns - 1];
             _ws.Range[x, y].Value2 = DataArr;
-            _X += Y;
+            _X += rows;
             // The column is reset to 1, so a block always starts a fresh row.
             _Y = 1;
         }
@@ -183,7 +183,7 @@ namespace Utils
             {
                 return;
             }
-            Range elem = (Range)_ws.Cells[_X, _Y];
+            Range elem = _ws.Cells[_X, _Y];
             if (!String.IsNullOrEmpty(NumberFormat))
             {
                 elem.NumberFormat = NumberFormat;

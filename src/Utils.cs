@@ -591,7 +591,7 @@ namespace Utils
 
             for (int i = 0; i < str.Length; i++)
             {
-                char num = (char)(str[i]);
+                char num = str[i];
                 bufcover[i * 2] = (byte)((num & 0x00ff) >> 0);
                 bufcover[i * 2 + 1] = (byte)((num & 0xff00) >> 8);
             }
@@ -666,16 +666,16 @@ namespace Utils
         public static void AutoSetDateTime(DateTime DT)
         {
             DateTime thisDate = DT.ToUniversalTime(); 
-            SYSTEMTIME str = new SYSTEMTIME(); 
-            str.wYear = (ushort)thisDate.Year; 
-            str.wMonth = (ushort)thisDate.Month; 
-            str.wDay = (ushort)thisDate.Day; 
-            str.wHour = (ushort)thisDate.Hour; 
-            str.wMinute = (ushort)thisDate.Minute; 
-            str.wSecond = (ushort)thisDate.Second; 
+            SYSTEMTIME st = new SYSTEMTIME(); 
+            st.wYear = (ushort)thisDate.Year; 
+            st.wMonth = (ushort)thisDate.Month; 
+            st.wDay = (ushort)thisDate.Day; 
+            st.wHour = (ushort)thisDate.Hour; 
+            st.wMinute = (ushort)thisDate.Minute; 
+            st.wSecond = (ushort)thisDate.Second; 
             try
             {
-                SetSystemTime(ref str); 
+                SetSystemTime(ref st); 
             }
             catch
             {
