@@ -480,42 +480,34 @@ namespace Utils
         /// </summary>
         public void Close()
         {
-            try
+            // A row that was never ended with Eol is still written.
+            if (_rowCur != null)
+                _wsOpenXml.AppendChild(_rowCur);
+            // Applies the uniform width to columns 1 through _MaxY minus 1. For example, if
+            // _MaxY reached 4, columns 1 to 3 get the width.
+            for (int i = 1; i < _MaxY; i++)
+                SetColumnWidth((uint)i, Convert.ToDouble(_ColumnWidth));
+
+            var sheets = _sheetDoc.WorkbookPart.Workbook.AppendChild(new Sheets());
+            // The worksheet schema requires sheet views to come before the columns element.
+            if (_bRTL)
+                _worksheetPart.Worksheet.Append(new SheetViews(
+                     new SheetView { WorkbookViewId = 0, RightToLeft = true }
+                  ));
+            _worksheetPart.Worksheet.Append(_columns);
+            _worksheetPart.Worksheet.Append(_wsOpenXml);
+            _worksheetPart.Worksheet.AppendChild(_mergeCells);
+            sheets.AppendChild(new Sheet()
             {
-                // A row that was never ended with Eol is still written.
-                if (_rowCur != null)
-                    _wsOpenXml.AppendChild(_rowCur);
-                // Applies the uniform width to columns 1 through _MaxY minus 1. For example, if
-                // _MaxY reached 4, columns 1 to 3 get the width.
-                for (int i = 1; i < _MaxY; i++)
-                    SetColumnWidth((uint)i, Convert.ToDouble(_ColumnWidth));
-
-                var sheets = _sheetDoc.WorkbookPart.Workbook.AppendChild(new Sheets());
-                // The worksheet schema requires sheet views to come before the columns element.
-                if (_bRTL)
-                    _worksheetPart.Worksheet.Append(new SheetViews(
-                         new SheetView { WorkbookViewId = 0, RightToLeft = true }
-                      ));
-                _worksheetPart.Worksheet.Append(_columns);
-                _worksheetPart.Worksheet.Append(_wsOpenXml);
-                _worksheetPart.Worksheet.AppendChild(_mergeCells);
-                sheets.AppendChild(new Sheet()
-                {
-                    Id = _sheetDoc.WorkbookPart.GetIdOfPart
-                        (_sheetDoc.WorkbookPart.WorksheetParts.First()),
-                    SheetId = 1,
-                    Name = "Sheet1"
-
-                }
-                   );
-                _worksheetPart.Worksheet.Save();
-                _sheetDoc.Close();
+                Id = _sheetDoc.WorkbookPart.GetIdOfPart
+                    (_sheetDoc.WorkbookPart.WorksheetParts.First()),
+                SheetId = 1,
+                Name = "Sheet1"
 
             }
-            catch
-            {
-                throw;
-            }
+               );
+            _worksheetPart.Worksheet.Save();
+            _sheetDoc.Close();
         }
 
         /// <summary>

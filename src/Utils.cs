@@ -919,7 +919,6 @@ namespace Utils
         bool bAutoClose = false;
 
         const int WM_CLOSE = 0x0010;
-        const int WM_NCDESTROY = 0x0082;
 
 
         [DllImport("user32.dll", SetLastError = true)]
